@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Loader : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		Application.LoadLevel ("SplashScreen");
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ButtonAudio : MonoBehaviour
+{
+	public AudioClip buttonSound;
+}
