@@ -339,7 +339,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public void SetLowerHintText(string runeText, string text, string pseudolatinText)
+    public void SetLowerHintText(string runeText, string text, string pseudolatinText = null)
     {
         if (instance != null)
         {

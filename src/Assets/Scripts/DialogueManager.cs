@@ -189,12 +189,12 @@ public class DialogueManager : MonoBehaviour
         yield return StartCoroutine(StartDialogueCoroutine(label, false, disableWidgets, numberToInsert));
     }
 
-    public IEnumerator StartDialogueCoroutine(string label, bool disableWidgets)
+    public IEnumerator StartDialogueCoroutine(string label, bool disableWidgets = true)
     {
         yield return StartCoroutine(StartDialogueCoroutine(label, false, disableWidgets, 0));
     }
 
-    public IEnumerator StartDialogueCoroutine(string label, bool hideWidgets, bool disableWidgets, int numberToInsert)
+    public IEnumerator StartDialogueCoroutine(string label, bool hideWidgets, bool disableWidgets, int numberToInsert = 0)
     {
         numberToShow = numberToInsert;
 

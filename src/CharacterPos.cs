@@ -1,0 +1,7 @@
+// Where a dialogue character stands on the screen
+public enum CharacterPos
+{
+	Left,
+	Center,
+	Right
+}

@@ -1,0 +1,5 @@
+// Something that the player can pick up by clicking it
+public interface ICollectable
+{
+    void CollectItem();
+}
