@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of the tests: the game started as the example starts it, saving into a temporary folder.
+// Statics that the game keeps across scenes are put back as a fresh start of the program has them.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "herbalist-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Engine.PersistentDataPath = dataPath;
+        Engine.Output = text => { };
+        UnityEngine.Random.InitState(7);
+        Restart();
+    }
+
+    // A new run of the program on the same save folder
+    protected void Restart()
+    {
+        Engine.Reset();
+        GameData.saveDataLoaded = false;
+        GameData.SetNewGameValues();
+        GameData.Language = null;
+        SetStatic(typeof(DialogueManager), "dialogueActive", false);
+        SetStatic(typeof(InventorySlot), "slotCount", 0);
+        InventorySlot.aboveInventory = false;
+        DimmablePanel.isActive = false;
+        Host.Boot();
+    }
+
+    static void SetStatic(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    // Runs typed inputs as the example does
+    protected string Input(params string[] lines)
+    {
+        foreach (string line in lines) { Assert.Null(Host.Execute(line)); }
+        return Host.Describe();
+    }
+
+    protected static string Screen { get { return ScreenManager.instance.CurrentScreenName; } }
+
+    public void Dispose()
+    {
+        Assert.Empty(Engine.Errors);
+        Engine.Reset();
+        if (Directory.Exists(dataPath)) { Directory.Delete(dataPath, true); }
+    }
+}
