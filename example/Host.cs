@@ -49,11 +49,21 @@ public static class Host
 
     public static void Wait(float seconds) { RunFrames((int)Math.Ceiling(seconds / Engine.DeltaTime)); }
 
+    /// <summary>What showed while a timed panel (sleep, cat play) was dark, during the last Settle.</summary>
+    public static readonly List<string> Moments = new List<string>();
+
     /// <summary>Runs frames for a second, then while a transition, fade or timed panel is going.</summary>
     public static void Settle()
     {
-        Wait(1);
-        for (int i = 0; i < 600 && Busy(); i++) { RunFrames(1); }
+        var seen = new HashSet<DimmablePanel>();
+        for (int i = 0; i < 620 && (i < 20 || Busy()); i++)
+        {
+            RunFrames(1);
+            foreach (DimmablePanel panel in Visible<DimmablePanel>().Where(p => p.autoHide && !p.dimInProgress && seen.Add(p)).ToList())
+            {
+                Moments.Add(Describe());
+            }
+        }
     }
 
     static bool Busy()

@@ -26,6 +26,8 @@ public static class Program
             Console.WriteLine("> " + line.Trim());
             string problem = Host.Execute(line);
             if (problem != null) { Console.WriteLine("? " + problem); }
+            Host.Moments.ForEach(Console.Write);
+            Host.Moments.Clear();
             if (!Engine.QuitRequested) { Console.Write(Host.Describe()); }
         }
         if (!Engine.QuitRequested)

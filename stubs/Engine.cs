@@ -45,7 +45,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
         /// <summary>Where the scripts' Application.persistentDataPath points.</summary>
         public static string PersistentDataPath = System.IO.Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Herbalist");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Herbalist");
         /// <summary>The object under the pointer (EventSystem and mouse messages).</summary>
         public static GameObject PointerTarget;
         public static Vector3 MousePosition;

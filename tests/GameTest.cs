@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
         Engine.PersistentDataPath = dataPath;
         Engine.Output = text => { };
         UnityEngine.Random.InitState(7);
+        Settings.debug = false;
         Restart();
     }
 
@@ -45,6 +46,14 @@ public abstract class GameTest : IDisposable
     {
         foreach (string line in lines) { Assert.Null(Host.Execute(line)); }
         return Host.Describe();
+    }
+
+    // Start, then click through the tutorial to the home screen
+    protected void NewGame()
+    {
+        Input("click StartButton");
+        for (int i = 0; i < 30 && (DialogueManager.IsDialogueActive || Screen != "HomeScreen"); i++) { Input("click"); }
+        Assert.Equal("HomeScreen", Screen);
     }
 
     protected static string Screen { get { return ScreenManager.instance.CurrentScreenName; } }

@@ -11,4 +11,13 @@ public class StartTests : GameTest
         Assert.Null(GameObject.Find("LoadingIndicator"));
         Assert.Null(GameObject.Find("ContinueButton"));
     }
+
+    [Fact]
+    public void NewGameEndsOnTheHomeScreen()
+    {
+        NewGame();
+        Assert.Equal(1, GameData.Day);
+        Assert.Equal(100, GameData.Energy);
+        Assert.Equal(5, GameData.Money);
+    }
 }

@@ -721,7 +721,9 @@ public class Inventory : MonoBehaviour
                         buyPrice = inventoryItems[slot.slotId].itemBuyPrice;
                         if (GameData.Money >= buyPrice)
                         {
-                            RemoveItemByIndex(slot.slotId);
+                            if (slot.ItemCount == 1)
+                                RemoveItemByIndex(slot.slotId);
+                            slot.ItemCount = slot.ItemCount - 1;
                             AddItem(name);
                             GameData.UseMoney(buyPrice);
                             SoundManager.instance.RandomizeSfx(buyItemClip);

@@ -156,6 +156,7 @@ public class SoundManager : MonoBehaviour {
 		fade.source.volume = fade.to;
 		if (fade.stop) {
 			fade.source.Stop();
+			fade.source.clip = null;
 		}
 		fades.Remove(fade);
 		fadeInProgress = fades.Count > 0;
