@@ -479,6 +479,7 @@ public class GameManager : MonoBehaviour {
         ambarObject.GetComponent<AmbarScreenController>().ResetItems();
 
         GameData.SetNextDay();
+        GameData.UpdateEventFlags();
         if (GameData.Apples > 0)
         {
             SoundManager.instance.PlaySingle(eatAppleClip);

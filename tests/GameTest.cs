@@ -29,6 +29,8 @@ public abstract class GameTest : IDisposable
         GameData.saveDataLoaded = false;
         GameData.SetNewGameValues();
         GameData.Language = null;
+        GameData.musicEnabled = true;
+        GameData.soundEnabled = true;
         SetStatic(typeof(DialogueManager), "dialogueActive", false);
         SetStatic(typeof(InventorySlot), "slotCount", 0);
         InventorySlot.aboveInventory = false;

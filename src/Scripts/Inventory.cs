@@ -751,6 +751,7 @@ public class Inventory : MonoBehaviour
                 mouseIconChanger.DetachSprite();
                 // Currently dragging item returns to the shop shelf
                 AddItemByIndex(dragFrom, dragItemId);
+                dragFromSlot.ShowDeselected();
                 nowDragging = false;
             }
             else        // Drag from inventory or recipe book slot
@@ -758,6 +759,7 @@ public class Inventory : MonoBehaviour
                 mouseIconChanger.DetachSprite();
                 // Currently dragging item returns to the inventory or recipe book
                 AddItemByIndex(dragFrom, dragItemId);
+                dragFromSlot.ShowDeselected();
                 nowDragging = false;
             }
         }

@@ -247,6 +247,7 @@ public class DialogueManager : MonoBehaviour
         if (Inventory.Instance.inventoryOpen)
         {
             Inventory.Instance.HideInventory(true);
+            restoreInventory = true;
         }
 
         yield return StartCoroutine(ProceedScript(labelValue));
