@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,6 +16,8 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        // The game picks its language from the machine's; the tests expect English
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         Engine.PersistentDataPath = dataPath;
         Engine.Output = text => { };
         UnityEngine.Random.InitState(7);
