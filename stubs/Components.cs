@@ -29,13 +29,11 @@ namespace UnityEngine
         public void SetTrigger(string name) { triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
     }
 
     public class Camera : Behaviour
     {
         public Rect rect = new Rect(0, 0, 1, 1);
-        public float orthographicSize = 5;
 
         public static Camera main
         {
@@ -52,7 +50,7 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unitsPerPixel = orthographicSize * 2 / Screen.height;
+            float unitsPerPixel = 10f / Screen.height;
             Vector3 center = transform.position;
             return new Vector3(center.x + (position.x - Screen.width / 2f) * unitsPerPixel,
                 center.y + (position.y - Screen.height / 2f) * unitsPerPixel, center.z + position.z);

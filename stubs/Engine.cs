@@ -40,7 +40,6 @@ namespace UnityEngine
         /// <summary>Fixed frame time in seconds.</summary>
         public const float DeltaTime = 0.05f;
         public static int Frame { get; private set; }
-        public static float TimeSinceStart { get; private set; }
         public static string LoadedScene { get; private set; }
         public static bool QuitRequested { get; private set; }
         /// <summary>Where the scripts' Application.persistentDataPath points.</summary>
@@ -107,7 +106,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Frame++;
-            TimeSinceStart += DeltaTime;
             Move(queuedKeys, keysDown);
             Move(queuedButtons, buttonsDown);
             Move(queuedMouseUps, mouseUps);

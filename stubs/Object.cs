@@ -200,7 +200,6 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion rotation = Quaternion.identity;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
 

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
         // Unity compares vectors approximately
         public static bool operator ==(Vector3 a, Vector3 b)
@@ -112,8 +110,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
     }
@@ -134,7 +130,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.DeltaTime; } }
-        public static float time { get { return Engine.TimeSinceStart; } }
     }
 
     public static class Debug
@@ -164,7 +159,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Engine.MousePosition; } }
     }
 
-    public enum KeyCode { None, Return, Escape, Space, D }
+    public enum KeyCode { None, Return, Escape, D }
 
     public enum SystemLanguage { English, Russian, Unknown }
 
