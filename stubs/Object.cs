@@ -119,8 +119,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-
         public T GetComponentInChildren<T>()
         {
             T own = GetComponent<T>();
@@ -161,11 +159,9 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public override string name { get { return go.name; } set { go.name = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
     }
