@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3 : IEquatable<Vector3>
@@ -25,8 +24,6 @@ namespace UnityEngine
         public float x;
         public float y;
         public float z;
-
-        public Vector3(float x, float y) : this(x, y, 0) { }
 
         public Vector3(float x, float y, float z)
         {
@@ -41,12 +38,8 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 
-        // Unity compares vectors approximately
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            Vector3 d = a - b;
-            return d.x * d.x + d.y * d.y + d.z * d.z < 9.99999944E-11f;
-        }
+        // the scripts compare the exact values that they set
+        public static bool operator ==(Vector3 a, Vector3 b) { return a.Equals(b); }
 
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
@@ -80,11 +73,7 @@ namespace UnityEngine
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
-        public static bool operator ==(Color c, Color o)
-        {
-            float dr = c.r - o.r, dg = c.g - o.g, db = c.b - o.b, da = c.a - o.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
+        public static bool operator ==(Color c, Color o) { return c.r == o.r && c.g == o.g && c.b == o.b && c.a == o.a; }
 
         public static bool operator !=(Color c, Color o) { return !(c == o); }
         public override bool Equals(object other) { return other is Color c && this == c; }

@@ -11,8 +11,6 @@ public class BookTests : GameTest
         for (int id = first; id <= last; id++) { GameData.AddCraftRecipe(id, 13, id - 22, id); }
     }
 
-    static string Lines(string screen) { return screen.Replace("\r", string.Empty); }
-
     [Fact]
     public void BookShowsRecipesAndEventsAndClosesBackToTheCraftScreen()
     {

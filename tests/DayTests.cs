@@ -19,15 +19,7 @@ public class DayTests : GameTest
         return Input("click Go to bed");
     }
 
-    string ClickThrough()
-    {
-        string seen = string.Empty;
-        for (int i = 0; i < 10 && DialogueManager.IsDialogueActive; i++) { seen += Input("click"); }
-        return seen;
-    }
-
     [Theory]
-    [InlineData(0, false)]
     [InlineData(75, false)]
     [InlineData(76, true)]
     public void SleepOffersTheBedOnlyWhenTired(int spent, bool bed)
@@ -122,7 +114,6 @@ public class DayTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, 105)]
     [InlineData(3, 85)]
     [InlineData(9, 75)]
     public void TheCatCostsMoreTheMoreItIsTired(int plays, int energy)

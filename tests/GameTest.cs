@@ -61,6 +61,16 @@ public abstract class GameTest : IDisposable
         Assert.Equal("HomeScreen", Screen);
     }
 
+    // Clicks through the dialogue that is showing
+    protected string ClickThrough()
+    {
+        string seen = string.Empty;
+        for (int i = 0; i < 10 && DialogueManager.IsDialogueActive; i++) { seen += Input("click"); }
+        return seen;
+    }
+
+    protected static string Lines(string screen) { return screen.Replace("\r", string.Empty); }
+
     protected static string Screen { get { return ScreenManager.instance.CurrentScreenName; } }
 
     public void Dispose()

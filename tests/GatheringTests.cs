@@ -24,13 +24,6 @@ public class GatheringTests : GameTest
 
     static Transform BarnItems { get { return GameManager.instance.ambarObject.GetComponent<AmbarScreenController>().ambarItemsHolder; } }
 
-    string ClickThrough()
-    {
-        string seen = string.Empty;
-        for (int i = 0; i < 10 && DialogueManager.IsDialogueActive; i++) { seen += Input("click"); }
-        return seen;
-    }
-
     [Fact]
     public void ForestDoorOpensASpawnedForest()
     {

@@ -19,8 +19,6 @@ public class MenuTests : GameTest
         return "HelpPanel/HeaderText: " + header + "\n  HelpPanel/HelpText: " + HelpPage(page) + "\n  HelpPanel/PageText: Page " + page + " of 5";
     }
 
-    static string Lines(string screen) { return screen.Replace("\r", string.Empty); }
-
     [Fact]
     public void HelpPagesThroughFivePagesAndWrapsAround()
     {

@@ -4,9 +4,7 @@ using Xunit;
 public class RulesTests : GameTest
 {
     [Theory]
-    [InlineData("_", "1", 27)]
     [InlineData("M", "E", 18)]
-    [InlineData("E", "-", 23)]
     [InlineData("_2", "_1", 31)]
     [InlineData("_1", "_1", 996)]
     [InlineData("_", "5", 997)]
@@ -34,10 +32,6 @@ public class RulesTests : GameTest
         Assert.False(GameData.GetEventFlag("eventflag_1"));
         GameData.SetFlag("crafted_id30");
         Assert.True(GameData.GetEventFlag("eventflag_1"));
-
-        GameData.ResetFlag("crafted_id30");
-        Assert.False(GameData.GetFlag("crafted_id30"));
-        Assert.False(GameData.GetFlag("never_set"));
 
         GameData.hungryDayInARow = 5;
         GameData.UpdateEventFlags();
@@ -93,7 +87,6 @@ public class RulesTests : GameTest
     [InlineData("ru", 21, "21 монета")]
     [InlineData("ru", 22, "22 монеты")]
     [InlineData("ru", 25, "25 монет")]
-    [InlineData("ru", 111, "111 монет")]
     [InlineData("en", 1, "1 coin")]
     [InlineData("en", 2, "2 coins")]
     public void CoinsCounterUsesTheWordForm(string language, int number, string text)

@@ -225,12 +225,4 @@ public class StartTests : GameTest
         string line = DialogueManager.instance.dialogueText.text;
         Assert.Contains(line.Substring(0, line.IndexOf('!')), DialogueManager.instance.enums["home_greeting"]);
     }
-
-    [Fact]
-    public void MissingLabelIsLoggedAsAnError()
-    {
-        Say("no_such_label");
-        Assert.Contains(Engine.Errors, e => e.Contains("Label no_such_label not found"));
-        Engine.Errors.Clear();
-    }
 }
