@@ -52,13 +52,15 @@ public static class Host
     /// <summary>What showed while a timed panel (sleep, cat play) was dark, during the last Settle.</summary>
     public static readonly List<string> Moments = new List<string>();
 
-    /// <summary>Runs frames for a second, then while a transition, fade or timed panel is going.</summary>
+    /// <summary>Runs frames for a second, then while a transition, fade or timed panel is going, and a frame after it
+    /// (a dialogue that waited for a fade starts then).</summary>
     public static void Settle()
     {
         var seen = new HashSet<DimmablePanel>();
-        for (int i = 0; i < 620 && (i < 20 || Busy()); i++)
+        for (int i = 0, idle = 0; i < 620 && (i < 20 || idle < 2); i++)
         {
             RunFrames(1);
+            idle = Busy() ? 0 : idle + 1;
             foreach (DimmablePanel panel in Visible<DimmablePanel>().Where(p => p.autoHide && !p.dimInProgress && seen.Add(p)).ToList())
             {
                 Moments.Add(Describe());
@@ -181,7 +183,7 @@ public static class Host
         }
     }
 
-    // UI input passes through canvas groups that are interactable and block raycasts
+    // UI input passes through canvas groups that are interactable and block raycasts, and is not under an open full-screen panel
     static bool Reachable(GameObject target)
     {
         for (Transform t = target.transform; t != null; t = t.parent)
@@ -189,7 +191,35 @@ public static class Host
             CanvasGroup group = t.gameObject.GetComponent<CanvasGroup>();
             if (group != null && (!group.interactable || !group.blocksRaycasts)) { return false; }
         }
-        return true;
+        return !Covered(target);
+    }
+
+    // The main canvas draws its children in order over the screens' own canvases, as the raycaster sees them
+    static bool Covered(GameObject target)
+    {
+        GameObject canvas = GameObject.Find("Canvas");
+        if (canvas == null) { return false; }
+        Transform top = target.transform;
+        while (top.parent != null && top.parent != canvas.transform) { top = top.parent; }
+        bool below = top.parent == null;
+        for (int i = 0; i < canvas.transform.childCount; i++)
+        {
+            GameObject panel = canvas.transform.GetChild(i).gameObject;
+            if (panel.transform == top) { below = true; }
+            else if (below && panel.activeSelf && (IsPanel(panel) ||
+                (panel.GetComponent<CanvasGroup>() == DialogueManager.instance.dialoguePanel && DialogueManager.instance.dialoguePanel.blocksRaycasts)))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // The full-screen panels
+    static bool IsPanel(GameObject g)
+    {
+        return g.GetComponent<DimmablePanel>() != null || g.GetComponent<ChoicePanelController>() != null ||
+            g.GetComponent<HelpTextController>() != null || g.GetComponent<DebugMenu>() != null;
     }
 
     static IEnumerable<T> Visible<T>()
@@ -219,9 +249,7 @@ public static class Host
         }
         List<string> blinking = Visible<Animator>().Where(a => a.enabled && a.name.EndsWith("Blink")).Select(a => a.name == "Blink" ? a.transform.parent.name : a.name).ToList();
         if (blinking.Count > 0) { screen.AppendLine("blinking: " + string.Join(", ", blinking)); }
-        List<string> panels = Engine.LiveObjects().Where(g => g.activeInHierarchy && (g.GetComponent<DimmablePanel>() != null ||
-            g.GetComponent<ChoicePanelController>() != null || g.GetComponent<HelpTextController>() != null || g.GetComponent<DebugMenu>() != null))
-            .Select(g => g.name).ToList();
+        List<string> panels = Engine.LiveObjects().Where(g => g.activeInHierarchy && IsPanel(g)).Select(g => g.name).ToList();
         if (panels.Count > 0) { screen.AppendLine("panels: " + string.Join(", ", panels)); }
 
         foreach (Text text in Visible<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text) && t.color.a > 0 && t.GetComponentInParents<InventorySlot>() == null))
@@ -237,7 +265,7 @@ public static class Host
         }
 
         List<string> buttons = Visible<Button>().Where(b => b.enabled && b.interactable && Reachable(b.gameObject)).Select(b => BaseName(b.gameObject))
-            .Concat(Visible<InventorySlot>().Where(s => s.sellSlot).Select(s => s.name)).ToList();
+            .Concat(Visible<InventorySlot>().Where(s => s.sellSlot && Reachable(s.gameObject)).Select(s => s.name)).ToList();
         if (buttons.Count > 0) { screen.AppendLine("buttons: " + Counted(buttons)); }
         List<string> objects = Visible<BoxCollider2D>().Where(c => c.enabled).Select(c => WorldObject(c.gameObject)).ToList();
         if (objects.Count > 0) { screen.AppendLine("objects: " + Counted(objects)); }

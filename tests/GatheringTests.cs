@@ -163,19 +163,21 @@ public class GatheringTests : GameTest
     {
         NewGame();
         Input("click Window");
-        UnityEngine.Random.InitState(5);
+        UnityEngine.Random.InitState(8);
         Input("click Chest");
         ClickThrough();
         Input("click BackButton", "click BackButton");
         Restart();
         Input("click ContinueButton", "click Window");
         Assert.False(Enabled("Chest"));
-        Assert.Equal("Milk", BarnNames.Single());
+        Assert.Equal("Eggs", BarnNames.Single());
         Input("click BackButton");
         GameData.UseEnergy(80);
         Input("click Sleep", "click Go to bed", "click Window");
         Assert.True(Enabled("Chest"));
         Assert.Empty(BarnNames);
+        UnityEngine.Random.InitState(8);
+        Assert.Contains("Fresh eggs for today.", Input("click Chest"));     // the first eggs of the new day
     }
 
     static void Grid(string method, params object[] args)

@@ -60,6 +60,7 @@ public class InventoryTests : GameTest
         NewGameWith();
         Input("click Craft");
         Assert.Contains("nothing to craft", Said);
+        Assert.False(GameManager.instance.upperWidgetPanel.GetComponent<UnityEngine.UI.CanvasGroup>().interactable);
     }
 
     [Fact]
@@ -137,14 +138,18 @@ public class InventoryTests : GameTest
     [Fact]
     public void NekomorphPotionPlaysTheCatgirlEvent()
     {
-        NewGameWith(37, 30);
+        NewGameWith(37, 30, 2, 3);
         Craft();
         Assert.Contains("cat ears", Said);
-        Input("click", "click");
+        string screen = Input("click", "click");
         Assert.True(GameData.GetFlag("event_5_unlocked"));
         Assert.Equal(new[] { 52, 54 }, Held(2));
         Assert.Equal("CraftScreen", Screen);
         Assert.True(Bag.inventoryPanel.activeInHierarchy);
+        Assert.Contains("NewItemPanel/ItemNameRuneText: NEKOMORPH POTION", screen);     // the new item's panel after the event
+
+        Input("click NewItemPanel");
+        Assert.Contains("ItemNameRuneText: BEATEN EGGS", Input("click InventorySlot#3", "click InventorySlot#2"));
     }
 
     [Fact]

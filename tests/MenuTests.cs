@@ -100,7 +100,12 @@ public class MenuTests : GameTest
         screen = Input("click cat_tired");
         Assert.True(DialogueManager.IsDialogueActive);
         Assert.Contains("DialogueText: I'm too tired to play with the cat right now.", screen);
-        Assert.DoesNotContain("DebugPanel", screen);
+        Assert.DoesNotContain("panels: Debug Panel", screen);
+        Input("click");
+        Assert.Equal("Debug Panel", Screen);       // back to the debug screen, without game widgets
+        Assert.False(GameManager.instance.upperWidgetPanel.gameObject.activeSelf);
+        Input("click MenuButton");
+        Assert.Equal("MainMenu", Screen);
         Settings.debug = false;
     }
 }

@@ -29,6 +29,10 @@ public class AmbarScreenController : ScreenController {
 		ambarItem3.ResetItem();
 		ambarItem4.ResetItem();
 		ambarItem5.ResetItem();
+
+		foreach (string flag in new[] { "ambar_F_today", "ambar_E_today", "ambar_M_today", "ambar_Z_today", "ambar_none_today" }) {
+			GameData.ResetFlag(flag);
+		}
 	}
 
 	public void GetActiveAmbarItems(ref bool[] items) {

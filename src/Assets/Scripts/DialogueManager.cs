@@ -247,7 +247,6 @@ public class DialogueManager : MonoBehaviour
         if (Inventory.Instance.inventoryOpen)
         {
             Inventory.Instance.HideInventory(true);
-            restoreInventory = true;
         }
 
         yield return StartCoroutine(ProceedScript(labelValue));

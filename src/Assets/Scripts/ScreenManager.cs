@@ -83,10 +83,9 @@ public class ScreenManager : MonoBehaviour {
 			}
 			currentScreen = screen;
 		}
-		screen.SetActive(true);
 
-		// Widgets are shown on game screens only
-		bool gameScreen = screen != GameManager.instance.mainMenuObject;
+		// Widgets are shown on game screens only; the screen is activated after them, so that a dialogue its OnEnable starts disables them
+		bool gameScreen = screen != GameManager.instance.mainMenuObject && screen.name != "Debug Panel";
 		GameManager.instance.upperWidgetPanel.gameObject.SetActive(gameScreen);
 		GameManager.instance.lowerWidgetPanel.gameObject.SetActive(gameScreen);
 		if (gameScreen) {
@@ -96,6 +95,7 @@ public class ScreenManager : MonoBehaviour {
 			GameManager.instance.UpdateUpperWidget();
 			GameManager.instance.UpdateLowerWidget();
 		}
+		screen.SetActive(true);
 	}
 
 	IEnumerator FadeToScreen(GameObject screen) {
