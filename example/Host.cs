@@ -207,7 +207,7 @@ public static class Host
             GameObject panel = canvas.transform.GetChild(i).gameObject;
             if (panel.transform == top) { below = true; }
             else if (below && panel.activeSelf && (IsPanel(panel) ||
-                (panel.GetComponent<CanvasGroup>() == DialogueManager.instance.dialoguePanel && DialogueManager.instance.dialoguePanel.blocksRaycasts)))
+                (panel == DialogueManager.instance.dialoguePanel.gameObject && DialogueManager.instance.dialoguePanel.blocksRaycasts)))
             {
                 return true;
             }
