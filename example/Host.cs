@@ -129,6 +129,7 @@ public static class Host
     /// <summary>The visible object of that name (NAME#k: the k-th from 0), or a button with that label.</summary>
     public static GameObject Find(string name)
     {
+        if (string.IsNullOrEmpty(name)) { return null; }
         int index = 0;
         int hash = name.LastIndexOf('#');
         if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) { name = name.Substring(0, hash); }

@@ -64,7 +64,7 @@ public class DialogueScreen : MonoBehaviour
 	/// </summary>
 	public void ShowScreen()
 	{
-		ShowScreen(null, 0);
+		ShowScreen((GameObject)null);
 	}
 	
 	/// <summary>

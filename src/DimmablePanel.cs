@@ -176,7 +176,7 @@ public class DimmablePanel : MonoBehaviour, IPointerClickHandler
 		{
 			StartCoroutine(OnDimmed());
 		}
-		if(autoHide)
+		else if(autoHide)
 		{
 			StartCoroutine(OnDimmed());
 		}

@@ -51,6 +51,7 @@ public class GameManager : MonoBehaviour {
 
     private bool allowSavingData = false;
     private bool quitConfirmed = false;
+    private Material logoMaterial;      // made for the logo on a language change; the logo's first material is shared
 
     void Awake()
     {
@@ -107,11 +108,14 @@ public class GameManager : MonoBehaviour {
     private void OnChangeLanguage(LanguageManager thisLanguageManager)
     {
         GameData.Language = languageManager.LoadedLanguage;
-        DestroyImmediate(mainMenuLogo.material);
+        if (logoMaterial != null)
+        {
+            DestroyImmediate(logoMaterial);
+        }
         mainMenuLogo.sprite = Resources.Load<Sprite>("UI/logo_" + GameData.Language);
         Material mat = new Material(alphaMaskMat);
         mat.SetTexture("_AlphaTex", Resources.Load<Sprite>("UI/logo_" + GameData.Language + "_mask").texture);
-        mainMenuLogo.material = mat;
+        mainMenuLogo.material = logoMaterial = mat;
         if (DialogueManager.instance != null)
         {
             DialogueManager.instance.ReloadScript();

@@ -86,6 +86,12 @@ public class SoundTests : GameTest
         Input("wait 0.6");
         Assert.False(Sound.musicSource.isPlaying);
         Assert.False(Sound.fadeInProgress);
+
+        Sound.PlayMusic(Clip("Music/intro"));
+        Sound.StopMusic(1);
+        Sound.PlayMusic(Clip("Music/intro"));                          // asked for again while it fades out
+        Input("wait 1.1");
+        Assert.True(Sound.musicSource.isPlaying);
     }
 
     [Fact]

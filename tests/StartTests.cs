@@ -36,6 +36,7 @@ public class StartTests : GameTest
         Assert.Null(GameObject.Find("LoadingIndicator"));
         Assert.Contains("logo: UI/logo_en", screen);
         Assert.DoesNotContain("ContinueButton", screen);
+        Assert.Equal("nothing visible is called ''", Host.Execute("hover"));
 
         GameData.SaveGameData();
         Restart();
@@ -133,6 +134,7 @@ public class StartTests : GameTest
     public void LanguageButtonsSwitchTheGameAndTheChoiceIsSaved()
     {
         Assert.Contains("logo: UI/logo_ru", Input("click RuButton"));
+        Assert.True(GameManager.instance.alphaMaskMat != null);        // the logo's first material is shared, not destroyed
         NewGame();
         Assert.Contains("DialogueText: Мне пока не из чего готовить.", Say("craft_needmore"));
         Assert.Contains("BackButton/BackText: Выход", Input("click"));

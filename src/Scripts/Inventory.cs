@@ -928,7 +928,7 @@ public class Inventory : MonoBehaviour
 
             if (GameData.GetEventFlag("eventflag_11") && !GameData.GetFlag("event_11_unlocked")) // Event 11: Make all ten failed potions
             {
-                resultToShow = resultCraftId;           // New item result panel will be shown after event ends
+                resultToShow = 54;                      // New item result panel will be shown after event ends
                 yield return StartCoroutine(DialogueManager.instance.StartDialogueCoroutine("event_mass_fail", true, true, 0));
             }
 
@@ -954,7 +954,7 @@ public class Inventory : MonoBehaviour
 
             if (GameData.GetEventFlag("eventflag_11") && !GameData.GetFlag("event_11_unlocked")) // Event 11: Make all ten failed potions
             {
-                resultToShow = resultCraftId;
+                resultToShow = 54;
                 yield return StartCoroutine(DialogueManager.instance.StartDialogueCoroutine("event_mass_fail", true, true, 0));
             }
 

@@ -152,6 +152,7 @@ public class DialogueManager : MonoBehaviour
         if (!labels.TryGetValue(label, out labelValue))
         {
             Debug.LogError("Label " + label + " not found in the script.");
+            yield break;
         }
 
         yield return null;
@@ -203,6 +204,7 @@ public class DialogueManager : MonoBehaviour
         if (!labels.TryGetValue(label, out labelValue))
         {
             Debug.LogError("Label " + label + " not found in the script.");
+            yield break;
         }
 
         if (disableWidgets)
@@ -612,9 +614,9 @@ public class DialogueManager : MonoBehaviour
 
             string[] array = str.Split(new[] { "," }, StringSplitOptions.None);
 
-            float fadeInTime = float.Parse(array[0]);
-            float fadeWaitTime = float.Parse(array[1]);
-            float fadeOutTime = float.Parse(array[2]);
+            float fadeInTime = float.Parse(array[0], CultureInfo.InvariantCulture);
+            float fadeWaitTime = float.Parse(array[1], CultureInfo.InvariantCulture);
+            float fadeOutTime = float.Parse(array[2], CultureInfo.InvariantCulture);
             float r = (int.Parse(array[3].Substring(1, 2), NumberStyles.HexNumber)) / 255.0f;
             float g = (int.Parse(array[3].Substring(3, 2), NumberStyles.HexNumber)) / 255.0f;
             float b = (int.Parse(array[3].Substring(5, 2), NumberStyles.HexNumber)) / 255.0f;
@@ -790,7 +792,7 @@ public class DialogueManager : MonoBehaviour
         {
             // Найдены две скобки в строке, достать строку между ними
             string subStr = str.Substring(quotePos1 + 1, quotePos2 - quotePos1 - 1);
-            return float.Parse(subStr);
+            return float.Parse(subStr, CultureInfo.InvariantCulture);
         }
 
         return 0;

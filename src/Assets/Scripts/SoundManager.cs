@@ -124,7 +124,7 @@ public class SoundManager : MonoBehaviour {
 			Stop(source, fadeTime);
 			return;
 		}
-		if (source.isPlaying && source.clip == clip) {
+		if (source.isPlaying && source.clip == clip && !fades.Exists(fade => fade.source == source && fade.stop)) {
 			return;
 		}
 		fades.RemoveAll(fade => fade.source == source);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public static class GameData
@@ -163,6 +164,7 @@ public static class GameData
         
         if (File.Exists(Application.persistentDataPath + "/gamedata.dat")) {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
             FileStream file = null;
             SaveData data = null;
 
@@ -788,5 +790,26 @@ public static class GameData
         public SpawnedItem[] forestGridPositions;
         public InventoryItemData[] inventoryItemData;
 
+    }
+
+    // Binds only the types a save holds, so a save file that was altered can't have other objects made
+    private class SaveDataBinder : SerializationBinder
+    {
+        static readonly Type[] saveTypes = {
+            typeof(SaveData), typeof(CraftRecipe), typeof(SpawnedItem), typeof(InventoryItemData),
+            typeof(List<CraftRecipe>), typeof(List<int>), typeof(Dictionary<string, bool>), typeof(Dictionary<int, int>),
+            typeof(KeyValuePair<string, bool>), typeof(KeyValuePair<int, int>),
+            Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]"),
+            Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.Int32]")
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(saveTypes, type) < 0) {
+                throw new SerializationException(typeName + " is not part of a save");
+            }
+            return type;
+        }
     }
 }
