@@ -49,7 +49,7 @@ public class BookRecipeItemController : MonoBehaviour
             if (i > 0)
             {
                 //plus sign
-                GameObject plusSignHint = Instantiate(itemCanvasPrefab) as GameObject;
+                GameObject plusSignHint = Instantiate(itemCanvasPrefab);
                 plusSignHint.GetComponent<Image>().sprite = plusSprite;
 
                 //masking
@@ -67,7 +67,7 @@ public class BookRecipeItemController : MonoBehaviour
 
             //currentRecipeIndex = 0,1,2
             GameObject actualITemHint;
-            actualITemHint = Instantiate(itemCanvasPrefab) as GameObject;
+            actualITemHint = Instantiate(itemCanvasPrefab);
             InventoryItemPrefab itemHint = actualITemHint.GetComponent<InventoryItemPrefab>();
 
             int currentRecipeIndex = i;

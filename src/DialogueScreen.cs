@@ -64,7 +64,7 @@ public class DialogueScreen : MonoBehaviour
 	/// </summary>
 	public void ShowScreen()
 	{
-		ShowScreen((GameObject)null);
+		ShowScreen(null);
 	}
 	
 	/// <summary>

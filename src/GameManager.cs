@@ -562,7 +562,7 @@ public class GameManager : MonoBehaviour {
             languageManager.GetTextValue("Herbalist.Question.QuitGame"),
             languageManager.GetTextValue("Herbalist.Button.YesIam"),
             languageManager.GetTextValue("Herbalist.Button.NoInot"),
-            new UnityEngine.Events.UnityAction(CloseGame),
+            CloseGame,
             false);
     }
 }

@@ -21,8 +21,8 @@ public class HelpTextController : MonoBehaviour
     void LoadHelpText()
     {
         const string TOKEN = "PAGE";
-        helpTextPages = Resources.Load<TextAsset>(string.Format("Texts/help_{0}", SmartLocalization.LanguageManager.Instance.LoadedLanguage));
-        helpTextArray = helpTextPages.text.Split(new string[] { TOKEN }, System.StringSplitOptions.None);
+        helpTextPages = Resources.Load<TextAsset>(string.Format("Texts/help_{0}", LanguageManager.Instance.LoadedLanguage));
+        helpTextArray = helpTextPages.text.Split(new string[] { TOKEN }, StringSplitOptions.None);
     }
 
     void OnEnable()
@@ -83,13 +83,13 @@ public class HelpTextController : MonoBehaviour
     {
         if (currentPage != 4)
         {
-            headerText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("Herbalist.Help.HowToPlay");
+            headerText.text = LanguageManager.Instance.GetTextValue("Herbalist.Help.HowToPlay");
         }
         else
         {
-            headerText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("Herbalist.Help.DevTeam");
+            headerText.text = LanguageManager.Instance.GetTextValue("Herbalist.Help.DevTeam");
         }
-        pageText.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue("Herbalist.Help.Page"), currentPage + 1, 5);
+        pageText.text = string.Format(LanguageManager.Instance.GetTextValue("Herbalist.Help.Page"), currentPage + 1, 5);
         helpText.text = helpTextArray[currentPage].Trim();
     }
 }

@@ -88,7 +88,7 @@ public class HomeDialogueScreen : DialogueScreen
                 catIndex = 0;
                 break;
         }
-        GameObject instantiated = (GameObject)Instantiate(catObjects[catIndex]);
+        GameObject instantiated = Instantiate(catObjects[catIndex]);
         instantiated.transform.SetParent(gameObject.transform);
         catSprite = instantiated.GetComponent<SpriteRenderer>();
         catSprite.sortingLayerName = "Event";
@@ -106,7 +106,7 @@ public class HomeDialogueScreen : DialogueScreen
         {
             case "book":
                 bookSprite.color = new Color(1, 1, 1, 0);
-                bookAnimator.enabled = true; ;
+                bookAnimator.enabled = true;
                 break;
             case "craft":
                 craftSprite.color = new Color(1, 1, 1, 0);

@@ -145,7 +145,7 @@ public class DialogueManager : MonoBehaviour
         GetMarkersFromScript();
     }
 
-    public System.Collections.IEnumerator ShowSingleMessage(string label)
+    public IEnumerator ShowSingleMessage(string label)
     {
         // Найти позицию этой label в скрипте
         int labelValue;
@@ -393,7 +393,7 @@ public class DialogueManager : MonoBehaviour
 
         for (int i = 0; i < scriptLines.Length; i++)
         {
-            scriptLines[i] = scriptLines[i].TrimStart(new char[0]);
+            scriptLines[i] = scriptLines[i].TrimStart();
             if (scriptLines[i].StartsWith("label", StringComparison.OrdinalIgnoreCase))
             {
                 labels.Add(scriptLines[i].Substring(6), i + 1);
@@ -720,9 +720,9 @@ public class DialogueManager : MonoBehaviour
         while (text.Contains("%random("))
         {
             int startIndex = text.IndexOf("%random(", StringComparison.OrdinalIgnoreCase);
-            int endPos = text.IndexOf(")", startIndex, System.StringComparison.OrdinalIgnoreCase);
+            int endPos = text.IndexOf(")", startIndex, StringComparison.OrdinalIgnoreCase);
 
-            int startSubstrIndex = text.IndexOf("(", startIndex, System.StringComparison.OrdinalIgnoreCase) + 1;
+            int startSubstrIndex = text.IndexOf("(", startIndex, StringComparison.OrdinalIgnoreCase) + 1;
 
             string toDelete = text.Substring(startIndex, endPos - startIndex + 1);
             string toInsert = text.Substring(startSubstrIndex, endPos - startSubstrIndex);
@@ -732,7 +732,7 @@ public class DialogueManager : MonoBehaviour
         if (text.Contains("%number("))
         {
             int startIndex = text.IndexOf("%number(", StringComparison.OrdinalIgnoreCase);
-            int endPos = text.IndexOf(")", startIndex, System.StringComparison.OrdinalIgnoreCase);
+            int endPos = text.IndexOf(")", startIndex, StringComparison.OrdinalIgnoreCase);
 
             string toDelete = text.Substring(startIndex, endPos - startIndex + 1);
 

@@ -53,7 +53,7 @@ public class NewItemPanelController : DimmablePanel {
 
 		itemNameRuneText.text = LanguageManager.Instance.GetTextValue(newItem.itemDesc).ToUpperInvariant();
 		pseudolatinText.text = newItem.potPseudolatin;
-		sellPriceText.text = System.String.Format(LanguageManager.Instance.GetTextValue("Herbalist.NewItem.YouCanSellFor"),
+		sellPriceText.text = string.Format(LanguageManager.Instance.GetTextValue("Herbalist.NewItem.YouCanSellFor"),
 		                                                                               LanguageManagerOld.GetCoinsCounter(newItem.itemSellPrice));
 
 		if (!string.IsNullOrEmpty(newItem.itemComment)) {
@@ -74,7 +74,7 @@ public class NewItemPanelController : DimmablePanel {
 		}
 		ChangeFieldsState();
 
-		itemImageObject = Instantiate(itemPrefab) as GameObject;
+		itemImageObject = Instantiate(itemPrefab);
 		InventoryItemPrefab itemPrefS = itemImageObject.GetComponent<InventoryItemPrefab>();
 
 		if (newItem.itemIcon != null) {
@@ -109,7 +109,7 @@ public class NewItemPanelController : DimmablePanel {
 			itemPrefS.potFront.GetComponent<Image>().material=itemPrefS.potFrontMat;
 		}
 
-		itemImageObject.transform.SetParent(transform.GetChild(0).transform, false);
+		itemImageObject.transform.SetParent(transform.GetChild(0), false);
 		itemImageObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 230.0f);
 	}
 
