@@ -66,8 +66,7 @@ public class BookRecipeItemController : MonoBehaviour
             }
 
             //currentRecipeIndex = 0,1,2
-            GameObject actualITemHint;
-            actualITemHint = Instantiate(itemCanvasPrefab);
+            GameObject actualITemHint = Instantiate(itemCanvasPrefab);
             InventoryItemPrefab itemHint = actualITemHint.GetComponent<InventoryItemPrefab>();
 
             int currentRecipeIndex = i;

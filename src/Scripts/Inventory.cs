@@ -117,11 +117,11 @@ public class Inventory : MonoBehaviour
         {
             case InventoryType.Inventory:
                 tile = emptyTile;
-                inventoryPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(-0f, -50f);
+                inventoryPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -50f);
                 break;
             case InventoryType.Craft:
                 tile = craftTile;
-                inventoryPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(-0f, -50f);
+                inventoryPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -50f);
                 break;
             case InventoryType.Shop:
                 tile = shopTile;
@@ -232,8 +232,7 @@ public class Inventory : MonoBehaviour
                     inventoryPanel.SetActive(true);
                 }
             }
-            GameObject[] objects;
-            objects = GameObject.FindGameObjectsWithTag("InventorySlot");
+            GameObject[] objects = GameObject.FindGameObjectsWithTag("InventorySlot");
 
             slotsObjects.Clear();
             slotsObjects.TrimExcess();

@@ -633,7 +633,7 @@ public class DialogueManager : MonoBehaviour
             HomeDialogueScreen hds = dialogueScreen.GetComponent<HomeDialogueScreen>();
             if (hds != null)
             {
-                dialogueScreen.GetComponent<HomeDialogueScreen>().BlinkElement(el);
+                hds.BlinkElement(el);
             }
         }
         else if (scriptLines[num].StartsWith("unblink element", StringComparison.OrdinalIgnoreCase))
@@ -643,7 +643,7 @@ public class DialogueManager : MonoBehaviour
             HomeDialogueScreen hds = dialogueScreen.GetComponent<HomeDialogueScreen>();
             if (hds != null)
             {
-                dialogueScreen.GetComponent<HomeDialogueScreen>().StopBlinkElement(el);
+                hds.StopBlinkElement(el);
             }
         }
         else if (scriptLines[num].StartsWith("$ set_flag(", StringComparison.OrdinalIgnoreCase))
@@ -807,9 +807,8 @@ public class DialogueManager : MonoBehaviour
             {
                 characters[index].visible = true;
 
-                GameCharacterController gcc;
                 GameObject go = Instantiate(characterPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-                gcc = go.GetComponent<GameCharacterController>();
+                GameCharacterController gcc = go.GetComponent<GameCharacterController>();
                 gcc.SetCharacter(characters[index]);
                 gcc.SetEmo(characterEmo);
                 gcc.SetPos(characterPos, mirrored);

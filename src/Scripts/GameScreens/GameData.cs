@@ -354,7 +354,6 @@ public static class GameData
     }
 
     private static void SetInventoryItemData() {
-        int itemCount = Inventory.Instance.itemData.items.Count;
         int length = inventoryItemData.Length;
         for (int i = 0; i < length; i++) {
             Inventory.Instance.itemData.items[i].itemId = inventoryItemData[i].id;
@@ -635,10 +634,6 @@ public static class GameData
         if (catPlayed == 20) {
             SetEventFlag("eventflag_12");
         }
-
-        if (catPlayed == 20) {
-            SetEventFlag("eventflag_12");
-        }        
 
         if (unicPotions.Count == 27 && AllFoodCrafted()) {
             SetEventFlag("eventflag_end");

@@ -185,10 +185,9 @@ public class InventorySlot : MonoBehaviour, IPointerClickHandler {
 			return;
 		}
 		
-		string _hintText = string.Empty;
-		_hintText = LanguageManager.Instance.GetTextValue(inventory.itemData.GetItemById(inventory.dragItemId).itemDesc) + LanguageManager.Instance.GetTextValue("Herbalist.Hint.And");
+		string hintText = LanguageManager.Instance.GetTextValue(inventory.itemData.GetItemById(inventory.dragItemId).itemDesc) + LanguageManager.Instance.GetTextValue("Herbalist.Hint.And");
 		GameManager.instance.ResetLowerHintText();
-		GameManager.instance.SetLowerHintText(_hintText, null, null);
+		GameManager.instance.SetLowerHintText(hintText, null, null);
 	}
 	
 	//methods
