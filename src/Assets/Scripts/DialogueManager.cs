@@ -413,106 +413,106 @@ public class DialogueManager : MonoBehaviour
         }
     }
 
-    bool HandleDialogueString(int num)
+    bool HandleDialogueString(int lineIndex)
     {
-        if (scriptLines[num].StartsWith("play ", StringComparison.OrdinalIgnoreCase))
+        if (scriptLines[lineIndex].StartsWith("play ", StringComparison.OrdinalIgnoreCase))
         {
             float fadeTime = 0;
 
             // Команда play с указанием времени затухания
-            if (scriptLines[num].Contains(" fadein("))
+            if (scriptLines[lineIndex].Contains(" fadein("))
             {
-                fadeTime = GetFloatFromBrackets(scriptLines[num]);
+                fadeTime = GetFloatFromBrackets(scriptLines[lineIndex]);
             }
 
-            if (scriptLines[num].StartsWith("play music ", StringComparison.OrdinalIgnoreCase))
+            if (scriptLines[lineIndex].StartsWith("play music ", StringComparison.OrdinalIgnoreCase))
             {
-                string id = GetStringFromQuotes(scriptLines[num]);
+                string id = GetStringFromQuotes(scriptLines[lineIndex]);
 
                 SoundManager.instance.PlayMusic(Resources.Load<AudioClip>("Audio/Music/" + id), fadeTime);
             }
-            else if (scriptLines[num].StartsWith("play ambience ", StringComparison.OrdinalIgnoreCase))
+            else if (scriptLines[lineIndex].StartsWith("play ambience ", StringComparison.OrdinalIgnoreCase))
             {
-                string id = GetStringFromQuotes(scriptLines[num]);
+                string id = GetStringFromQuotes(scriptLines[lineIndex]);
 
                 SoundManager.instance.PlayAmbient(Resources.Load<AudioClip>("Audio/Ambience/" + id), fadeTime);
             }
-            else if (scriptLines[num].StartsWith("play ambience2 ", StringComparison.OrdinalIgnoreCase))
+            else if (scriptLines[lineIndex].StartsWith("play ambience2 ", StringComparison.OrdinalIgnoreCase))
             {
-                string id = GetStringFromQuotes(scriptLines[num]);
+                string id = GetStringFromQuotes(scriptLines[lineIndex]);
 
                 SoundManager.instance.PlayAmbient2(Resources.Load<AudioClip>("Audio/Ambience/" + id), fadeTime);
             }
-            else if (scriptLines[num].StartsWith("play sound ", StringComparison.OrdinalIgnoreCase))
+            else if (scriptLines[lineIndex].StartsWith("play sound ", StringComparison.OrdinalIgnoreCase))
             {
-                string id = GetStringFromQuotes(scriptLines[num]);
+                string id = GetStringFromQuotes(scriptLines[lineIndex]);
 
                 SoundManager.instance.PlaySingle(Resources.Load<AudioClip>("Audio/Sfx/Events/" + id));
             }
         }
-        else if (scriptLines[num].StartsWith("stop ", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("stop ", StringComparison.OrdinalIgnoreCase))
         {
             float fadeTime = 0;
 
             // Команда stop с указанием времени затухания
-            if (scriptLines[num].Contains(" fadeout("))
+            if (scriptLines[lineIndex].Contains(" fadeout("))
             {
-                fadeTime = GetFloatFromBrackets(scriptLines[num]);
+                fadeTime = GetFloatFromBrackets(scriptLines[lineIndex]);
             }
 
-            if (scriptLines[num].StartsWith("stop music ", StringComparison.OrdinalIgnoreCase))
+            if (scriptLines[lineIndex].StartsWith("stop music ", StringComparison.OrdinalIgnoreCase))
             {
                 SoundManager.instance.StopMusic(fadeTime);
             }
-            else if (scriptLines[num].StartsWith("stop ambience ", StringComparison.OrdinalIgnoreCase))
+            else if (scriptLines[lineIndex].StartsWith("stop ambience ", StringComparison.OrdinalIgnoreCase))
             {
                 SoundManager.instance.StopAmbient(fadeTime);
             }
-            else if (scriptLines[num].StartsWith("stop ambience2 ", StringComparison.OrdinalIgnoreCase))
+            else if (scriptLines[lineIndex].StartsWith("stop ambience2 ", StringComparison.OrdinalIgnoreCase))
             {
                 SoundManager.instance.StopAmbient2(fadeTime);
             }
         }
-        else if (scriptLines[num].StartsWith("show ", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("show ", StringComparison.OrdinalIgnoreCase))
         {
             // Разобрать строку: персонаж с эмоцией в указанном месте
-            string[] parOut = scriptLines[num].Split(new[] { " " }, StringSplitOptions.None);
+            string[] words = scriptLines[lineIndex].Split(new[] { " " }, StringSplitOptions.None);
             string charStr = string.Empty;
             string emoStr = string.Empty;
             CharacterPos charPos = CharacterPos.Left;
             bool mirrored = false;
 
-            if (parOut.Length > 1)
+            if (words.Length > 1)
             {
-                charStr = parOut[1];
+                charStr = words[1];
             }
-            if (parOut.Length > 2)
+            if (words.Length > 2)
             {
-                emoStr = parOut[2];
+                emoStr = words[2];
             }
-            if (scriptLines[num].Contains(" at left"))
+            if (scriptLines[lineIndex].Contains(" at left"))
             {
                 charPos = CharacterPos.Left;
             }
-            else if (scriptLines[num].Contains(" at center"))
+            else if (scriptLines[lineIndex].Contains(" at center"))
             {
                 charPos = CharacterPos.Center;
             }
-            else if (scriptLines[num].Contains(" at right"))
+            else if (scriptLines[lineIndex].Contains(" at right"))
             {
                 charPos = CharacterPos.Right;
             }
-            else if (scriptLines[num].Contains(" at mleft"))
+            else if (scriptLines[lineIndex].Contains(" at mleft"))
             {
                 mirrored = true;
                 charPos = CharacterPos.Left;
             }
-            else if (scriptLines[num].Contains(" at mcenter"))
+            else if (scriptLines[lineIndex].Contains(" at mcenter"))
             {
                 mirrored = true;
                 charPos = CharacterPos.Center;
             }
-            else if (scriptLines[num].Contains(" at mright"))
+            else if (scriptLines[lineIndex].Contains(" at mright"))
             {
                 mirrored = true;
                 charPos = CharacterPos.Right;
@@ -524,17 +524,17 @@ public class DialogueManager : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Script string number " + num + " with text '" + scriptLines[num] + "' does not contain character id.");
+                Debug.LogError("Script string number " + lineIndex + " with text '" + scriptLines[lineIndex] + "' does not contain character id.");
             }
         }
-        else if (scriptLines[num].StartsWith("hide ", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("hide ", StringComparison.OrdinalIgnoreCase))
         {
-            string[] parOut = scriptLines[num].Split(new[] { " " }, StringSplitOptions.None);
+            string[] words = scriptLines[lineIndex].Split(new[] { " " }, StringSplitOptions.None);
             string charStr = string.Empty;
 
-            if (parOut.Length > 1)
+            if (words.Length > 1)
             {
-                charStr = parOut[1];
+                charStr = words[1];
             }
 
             if (charStr.Length > 0)
@@ -543,44 +543,44 @@ public class DialogueManager : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Script string number " + num + " with text '" + scriptLines[num] + "' does not contain character id.");
+                Debug.LogError("Script string number " + lineIndex + " with text '" + scriptLines[lineIndex] + "' does not contain character id.");
             }
         }
-        else if (scriptLines[num].StartsWith("scene hide", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("scene hide", StringComparison.OrdinalIgnoreCase))
         {
             float dissolveTime = 0;
 
-            if (scriptLines[num].Contains(" with Dissolve("))
+            if (scriptLines[lineIndex].Contains(" with Dissolve("))
             {
-                dissolveTime = GetFloatFromBrackets(scriptLines[num]);
+                dissolveTime = GetFloatFromBrackets(scriptLines[lineIndex]);
             }
 
             HideScene(dissolveTime);
         }
-        else if (scriptLines[num].StartsWith("scene ", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("scene ", StringComparison.OrdinalIgnoreCase))
         {
             // Разобрать строку: генерация сцены
-            string[] parOut = scriptLines[num].Split(new[] { " " }, StringSplitOptions.None);
+            string[] words = scriptLines[lineIndex].Split(new[] { " " }, StringSplitOptions.None);
             string sceneStr = string.Empty;
             float dissolveTime = 0;
             float fadeTime = 0;
 
-            if (parOut.Length > 1)
+            if (words.Length > 1)
             {
-                sceneStr = parOut[1];
+                sceneStr = words[1];
             }
-            if (scriptLines[num].Contains(" with Dissolve("))
+            if (scriptLines[lineIndex].Contains(" with Dissolve("))
             {
-                dissolveTime = GetFloatFromBrackets(scriptLines[num]);
+                dissolveTime = GetFloatFromBrackets(scriptLines[lineIndex]);
             }
-            if (scriptLines[num].Contains(" with Fade("))
+            if (scriptLines[lineIndex].Contains(" with Fade("))
             {
-                fadeTime = GetFloatFromBrackets(scriptLines[num]);
+                fadeTime = GetFloatFromBrackets(scriptLines[lineIndex]);
             }
 
             if (sceneStr.Length > 0)
             {
-                if (scriptLines[num].Contains(" with Fade("))
+                if (scriptLines[lineIndex].Contains(" with Fade("))
                 {
                     ShowSceneWithFade(sceneStr, fadeTime);
                 }
@@ -591,44 +591,44 @@ public class DialogueManager : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Script string number " + num + " with text '" + scriptLines[num] + "' does not contain scene id.");
+                Debug.LogError("Script string number " + lineIndex + " with text '" + scriptLines[lineIndex] + "' does not contain scene id.");
             }
         }
-        else if (scriptLines[num].StartsWith("animate scene", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("animate scene", StringComparison.OrdinalIgnoreCase))
         {
-            AnimateScene(scriptLines[num]);
+            AnimateScene(scriptLines[lineIndex]);
         }
-        else if (scriptLines[num].StartsWith("pause(", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("pause(", StringComparison.OrdinalIgnoreCase))
         {
-            float pauseTime = GetFloatFromBrackets(scriptLines[num]);
+            float pauseTime = GetFloatFromBrackets(scriptLines[lineIndex]);
 
             StartCoroutine(PauseScript(pauseTime));
             return true;
         }
-        else if (scriptLines[num].StartsWith("with Fade(", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("with Fade(", StringComparison.OrdinalIgnoreCase))
         {
             faderPanel.SetActive(true);
 
-            string str = GetStringFromBrackets(scriptLines[num]);
+            string str = GetStringFromBrackets(scriptLines[lineIndex]);
             str = str.Replace(" ", string.Empty);
 
-            string[] array = str.Split(new[] { "," }, StringSplitOptions.None);
+            string[] fadeValues = str.Split(new[] { "," }, StringSplitOptions.None);
 
-            float fadeInTime = float.Parse(array[0], CultureInfo.InvariantCulture);
-            float fadeWaitTime = float.Parse(array[1], CultureInfo.InvariantCulture);
-            float fadeOutTime = float.Parse(array[2], CultureInfo.InvariantCulture);
-            float r = (int.Parse(array[3].Substring(1, 2), NumberStyles.HexNumber)) / 255.0f;
-            float g = (int.Parse(array[3].Substring(3, 2), NumberStyles.HexNumber)) / 255.0f;
-            float b = (int.Parse(array[3].Substring(5, 2), NumberStyles.HexNumber)) / 255.0f;
+            float fadeInTime = float.Parse(fadeValues[0], CultureInfo.InvariantCulture);
+            float fadeWaitTime = float.Parse(fadeValues[1], CultureInfo.InvariantCulture);
+            float fadeOutTime = float.Parse(fadeValues[2], CultureInfo.InvariantCulture);
+            float r = (int.Parse(fadeValues[3].Substring(1, 2), NumberStyles.HexNumber)) / 255.0f;
+            float g = (int.Parse(fadeValues[3].Substring(3, 2), NumberStyles.HexNumber)) / 255.0f;
+            float b = (int.Parse(fadeValues[3].Substring(5, 2), NumberStyles.HexNumber)) / 255.0f;
 
             Color colorToFadeTo = new Color(r, g, b, 0.0f);
             faderPanel.GetComponent<DialoguePanelController>().FadeScreen(fadeInTime, fadeWaitTime, fadeOutTime, colorToFadeTo);
 
             return true;
         }
-        else if (scriptLines[num].StartsWith("blink element", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("blink element", StringComparison.OrdinalIgnoreCase))
         {
-            string el = scriptLines[num].Substring(14);
+            string el = scriptLines[lineIndex].Substring(14);
 
             HomeDialogueScreen hds = dialogueScreen.GetComponent<HomeDialogueScreen>();
             if (hds != null)
@@ -636,9 +636,9 @@ public class DialogueManager : MonoBehaviour
                 hds.BlinkElement(el);
             }
         }
-        else if (scriptLines[num].StartsWith("unblink element", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("unblink element", StringComparison.OrdinalIgnoreCase))
         {
-            string el = scriptLines[num].Substring(16);
+            string el = scriptLines[lineIndex].Substring(16);
 
             HomeDialogueScreen hds = dialogueScreen.GetComponent<HomeDialogueScreen>();
             if (hds != null)
@@ -646,38 +646,38 @@ public class DialogueManager : MonoBehaviour
                 hds.StopBlinkElement(el);
             }
         }
-        else if (scriptLines[num].StartsWith("$ set_flag(", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ set_flag(", StringComparison.OrdinalIgnoreCase))
         {
-            string flag = GetStringFromQuotes(scriptLines[num]);
+            string flag = GetStringFromQuotes(scriptLines[lineIndex]);
             GameData.SetFlag(flag);
         }
-        else if (scriptLines[num].StartsWith("$ reset_flag(", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ reset_flag(", StringComparison.OrdinalIgnoreCase))
         {
-            string flag = GetStringFromQuotes(scriptLines[num]);
+            string flag = GetStringFromQuotes(scriptLines[lineIndex]);
             GameData.ResetFlag(flag);
         }
-        else if (scriptLines[num].StartsWith("$ scene_forest()", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ scene_forest()", StringComparison.OrdinalIgnoreCase))
         {
             if (!ignoreNextScene)
             {
                 nextScene = GameManager.instance.forestObject;
             }
         }
-        else if (scriptLines[num].StartsWith("$ scene_craft()", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ scene_craft()", StringComparison.OrdinalIgnoreCase))
         {
             if (!ignoreNextScene)
             {
                 nextScene = GameManager.instance.craftObject;
             }
         }
-        else if (scriptLines[num].StartsWith("$ scene_home()", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ scene_home()", StringComparison.OrdinalIgnoreCase))
         {
             if (!ignoreNextScene)
             {
                 nextScene = GameManager.instance.homeScreenObject;
             }
         }
-        else if (scriptLines[num].StartsWith("$ scene_home(immediate)", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("$ scene_home(immediate)", StringComparison.OrdinalIgnoreCase))
         {
             if (!ignoreNextScene)
             {
@@ -685,9 +685,9 @@ public class DialogueManager : MonoBehaviour
                 nextSceneNoTransition = true;
             }
         }
-        else if (scriptLines[num].StartsWith("\"", StringComparison.OrdinalIgnoreCase))
+        else if (scriptLines[lineIndex].StartsWith("\"", StringComparison.OrdinalIgnoreCase))
         {
-            string str = GetStringFromQuotes(scriptLines[num]);
+            string str = GetStringFromQuotes(scriptLines[lineIndex]);
             str = ReplaceTagsWithText(str);
 
             dialogueBox.gameObject.SetActive(true);
@@ -748,8 +748,8 @@ public class DialogueManager : MonoBehaviour
         List<string> items = new List<string>();
         if (enums.TryGetValue(enumName, out items))
         {
-            int num = UnityEngine.Random.Range(0, items.Count);
-            str = items[num];
+            int index = UnityEngine.Random.Range(0, items.Count);
+            str = items[index];
         }
         else
         {
