@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the bag, crafting and the shop, and the rules under them
+// The bag, crafting and the shop, and the rules under them
 public class InventoryTests : GameTest
 {
     static Inventory Bag { get { return Inventory.Instance; } }
